@@ -22,12 +22,16 @@ public class ProgramTests
         return process;
     }
 
-    // Waits for the text that a process prints, killing the process if it hangs.
+    // Waits for the text that a process prints, killing it and the stand-in if they hang.
     static string Wait(Process process, Task<string> text)
     {
         if (!text.Wait(20000))
         {
             process.Kill(true);
+            foreach (var xsi in Process.GetProcessesByName("XSI"))
+            {
+                xsi.Kill();
+            }
         }
         return text.Result;
     }
