@@ -26,17 +26,18 @@ namespace ZBtoXSI
         static void SentCommand(string myCommand)
         {
             //xsi
-            Socket socket = new Socket(AddressFamily.InterNetwork, SocketType.Dgram, ProtocolType.Udp);
-            IPAddress broadcast = IPAddress.Parse("127.0.0.1");
-            byte[] sendbuf = Encoding.ASCII.GetBytes(myCommand);
-            IPEndPoint ep = new IPEndPoint(broadcast, 11001);
-            socket.SendTo(sendbuf, ep);
-            Console.WriteLine("XGoZImport Command sent to XSI!");
+            using (Socket socket = new Socket(AddressFamily.InterNetwork, SocketType.Dgram, ProtocolType.Udp))
+            {
+                IPAddress broadcast = IPAddress.Parse("127.0.0.1");
+                byte[] sendbuf = Encoding.ASCII.GetBytes(myCommand);
+                IPEndPoint ep = new IPEndPoint(broadcast, 11001);
+                socket.SendTo(sendbuf, ep);
+                Console.WriteLine("XGoZImport Command sent to XSI!");
+            }
         }
-        public static void WaitXSIStart()
+        public static void WaitXSIStart(UdpClient listener)
         {
              //xsi
-            UdpClient listener = new UdpClient(11001);
             // Receive overwrites this endpoint with the sender's address, so the value set here
             // does not filter senders.
             IPEndPoint groupEP = new IPEndPoint(IPAddress.Parse("127.0.0.1"), 11001);
@@ -82,15 +83,16 @@ namespace ZBtoXSI
                 // install folder holding XSI.bat.
                 if (File.Exists(executableLocation + "\\XsiPath.dat"))
                 {
+                    // Bound before XSI starts, so its first datagram to port 11001 can't be lost.
+                    UdpClient listener = new UdpClient(11001);
                     using (StreamReader sr = new StreamReader(executableLocation + "\\XsiPath.dat"))
                     {
                         string fullpath = sr.ReadLine();
                         string exexpath   =  fullpath +"\\XSI.bat";
                         System.Diagnostics.Process.Start(exexpath);
                     }
-                    // Blocks until XSI sends its first datagram to port 11001. The listener must
-                    // bind before that message arrives, or it is lost and this call waits forever.
-                    WaitXSIStart();                      
+                    // Blocks until XSI sends its first datagram to port 11001.
+                    WaitXSIStart(listener);                      
                     // Pause after the ready message before sending the command.
                     Thread.Sleep(1500);
                     SentCommand("XGoZImport");
