@@ -61,7 +61,6 @@ namespace ZBtoXSI
         }
         static void ZBtoXSI()
         {
-            var result = System.Diagnostics.Process.GetProcessesByName("ZBtoXSI");
              string executableLocation = Path.GetDirectoryName(
                    Assembly.GetEntryAssembly().Location);
             // Matches by process name without extension, so any running process named XSI counts
