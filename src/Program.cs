@@ -28,9 +28,9 @@ namespace ZBtoXSI
             //xsi
             using (Socket socket = new Socket(AddressFamily.InterNetwork, SocketType.Dgram, ProtocolType.Udp))
             {
-                IPAddress broadcast = IPAddress.Parse("127.0.0.1");
+                IPAddress loopback = IPAddress.Parse("127.0.0.1");
                 byte[] sendbuf = Encoding.ASCII.GetBytes(myCommand);
-                IPEndPoint ep = new IPEndPoint(broadcast, 11001);
+                IPEndPoint ep = new IPEndPoint(loopback, 11001);
                 socket.SendTo(sendbuf, ep);
                 Console.WriteLine("XGoZImport Command sent to XSI!");
             }
